@@ -60,11 +60,14 @@ public class Stages : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-
-
-
-
-
+		timer = timerMax - Time.timeSinceLevelLoad;
+		if (Counter1 < 10 && !over.activeSelf) {
+			timeText.text = ((int) timer).ToString ();
+			if (timer < 0) {
+				over.SetActive (true);
+				sound.instance.MakeGameOver ();
+			}
+		}
 	}
 
 	
@@ -72,16 +75,17 @@ void OnMouseDown(){
 
 		if (this.name == "back") {
          showInterstitialAd();
+			Counter1 = 0;
           SceneManager.LoadScene ("main");
 		}
 
 		if (this.name == "again") {
 			
              showInterstitialAd();
-			// One less than next_stage is the current stage number, used here as a build index.
-			// Scene names and build indices must therefore match.
+			// One less than next_stage is the current stage number, which is also the stage's scene name.
 			int remember = next_stage - 1;
-			SceneManager.LoadScene (remember);
+			Counter1 = 0;
+			SceneManager.LoadScene (remember.ToString ());
 		}
 
 		if (this.name == "save") {
@@ -110,7 +114,7 @@ void OnMouseDown(){
 				PlayerPrefs.GetInt ("obj9");
 				PlayerPrefs.GetInt ("obj10");
                showInterstitialAd();
-				SceneManager.LoadScene (PlayerPrefs.GetInt ("stage"));
+				SceneManager.LoadScene (PlayerPrefs.GetInt ("stage").ToString ());
 		}
    
   
@@ -234,7 +238,7 @@ void OnMouseDown(){
 			PlayerPrefs.SetInt ("obj9", 1);
 			PlayerPrefs.SetInt ("obj10", 1);
           showInterstitialAd();
-			SceneManager.LoadScene (next_stage);
+			SceneManager.LoadScene (next_stage.ToString ());
 		}
 
 		if ( Counter1 == 10 && next_stage == 10) {

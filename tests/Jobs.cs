@@ -36,7 +36,7 @@ public class Jobs {
 	static bool Shown (string name) { return GameObject.Find (name) != null; }
 	static string TimeText () { return GameObject.Find ("time").GetComponent<GUIText> ().text; }
 	void Stage () { Run ("wait 10", "click play_game"); }
-	void FindAll () { Run (Enumerable.Range (1, 10).Select (n => "click " + n).ToArray ()); }
+	void Find (int count) { Run (Enumerable.Range (1, count).Select (n => "click " + n).ToArray ()); }
 
 	[Fact]
 	public void SplashScreensLeadToTheMainMenu () {
@@ -138,14 +138,14 @@ public class Jobs {
 	[Fact]
 	public void NextLoadsTheFollowingStageAndStopsAfterNine () {
 		Stage ();
-		FindAll ();
+		Find (10);
 		Run ("click next");
 		Assert.Equal ("2", Application.loadedLevelName);
 		Assert.Equal (0, Stages.Counter1);
 		Assert.Equal (1, PlayerPrefs.GetInt ("obj1"));
 		SceneManager.LoadScene ("9");
 		Engine.Frame (0);
-		FindAll ();
+		Find (10);
 		Assert.Contains ("error: Scene 10 couldn't be loaded", Run ("click next"));
 		Assert.Equal ("9", Application.loadedLevelName);
 	}
@@ -153,11 +153,12 @@ public class Jobs {
 	[Fact]
 	public void AgainStartsTheStageAnew () {
 		Stage ();
-		Run ("click 1", "click 2", "wait 101");
+		Find (2);
+		Run ("wait 101");
 		Assert.Contains ("scene loaded: 1", Run ("click again"));
 		Assert.Equal ("100", TimeText ());
 		Assert.True (Shown ("1") && Shown ("obj1"));
-		Run ("click 1", "click 2", "click 3", "click 4", "click 5", "click 6", "click 7", "click 8", "click 9");
+		Find (9);
 		Assert.False (Shown ("win"));
 	}
 
@@ -183,7 +184,7 @@ public class Jobs {
 		Stage ();
 		Assert.DoesNotContain ("scene loaded", Run ("click menu", "click continue", "key Escape"));
 		Assert.Equal (0, Stages.sep);
-		FindAll ();
+		Find (10);
 		Run ("click next", "click 3", "click hint", "click hint", "click menu", "click save");
 		NewRun ();
 		Stage ();

@@ -93,7 +93,6 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static void Log (object message) { Console.WriteLine ("log: " + message); }
 		public static void LogError (object message) { Console.WriteLine ("error: " + message); }
 	}
 

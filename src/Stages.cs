@@ -75,7 +75,7 @@ void OnMouseDown(){
 
 		if (this.name == "back") {
          showInterstitialAd();
-			Counter1 = 0;
+			Counter1 = sep = 0;
           SceneManager.LoadScene ("main");
 		}
 
@@ -84,7 +84,8 @@ void OnMouseDown(){
              showInterstitialAd();
 			// One less than next_stage is the current stage number, which is also the stage's scene name.
 			int remember = next_stage - 1;
-			Counter1 = 0;
+			Counter1 = sep = 0;
+			for (int n = 1; n <= 10; n++) PlayerPrefs.SetInt ("obj" + n, 1);
 			SceneManager.LoadScene (remember.ToString ());
 		}
 
@@ -96,6 +97,7 @@ void OnMouseDown(){
             PlayerPrefs.SetInt("hints", hints);
 			PlayerPrefs.SetInt ("check_save", 1);
 			GameObject.Find ("menu_options").SetActive (false);
+			Time.timeScale = 1F;
 
 		}
 
@@ -103,17 +105,19 @@ void OnMouseDown(){
 		if (this.name == "continue" && PlayerPrefs.GetInt ("check_save") == 1) {
 			
 				sep = 1;
-				PlayerPrefs.GetInt ("obj1");
-				PlayerPrefs.GetInt ("obj2");
-				PlayerPrefs.GetInt ("obj3");
-				PlayerPrefs.GetInt ("obj4");
-				PlayerPrefs.GetInt ("obj5");
-				PlayerPrefs.GetInt ("obj6");
-				PlayerPrefs.GetInt ("obj7");
-				PlayerPrefs.GetInt ("obj8");
-				PlayerPrefs.GetInt ("obj9");
-				PlayerPrefs.GetInt ("obj10");
+				Counter1 = 0;
+				if (PlayerPrefs.GetInt ("obj1") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj2") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj3") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj4") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj5") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj6") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj7") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj8") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj9") == 2) Counter1++;
+				if (PlayerPrefs.GetInt ("obj10") == 2) Counter1++;
                showInterstitialAd();
+				Time.timeScale = 1F;
 				SceneManager.LoadScene (PlayerPrefs.GetInt ("stage").ToString ());
 		}
    
@@ -226,7 +230,7 @@ void OnMouseDown(){
            
 			// Clear the count and found flags before loading, so the next stage starts with
 			// nothing found.
-			Counter1 = 0;
+			Counter1 = sep = 0;
 			PlayerPrefs.SetInt ("obj1", 1);
 			PlayerPrefs.SetInt ("obj2", 1);
 			PlayerPrefs.SetInt ("obj3", 1);
@@ -288,7 +292,8 @@ void OnMouseDown(){
     {
         string adUnitId = "YOUR_ADMOB_INTERSTITIAL_ID";
 
-       // Each Start replaces the shared static ad with a newly requested one.
+       // Each Start replaces the shared static ad with a newly requested one, releasing the old one.
+       if (interstitial != null) interstitial.Destroy();
        interstitial = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);

@@ -35,7 +35,7 @@ public class play : MonoBehaviour {
 	
 		// Escape toggles the menu. A timeScale of 0 freezes time-based motion while the menu is
 		// open.
-		if (Input.GetKeyDown (KeyCode.Escape)) 
+		if (Input.GetKeyDown (KeyCode.Escape) && this.name == "menu") 
 		{
 			if (menu.gameObject.activeSelf) {
 				menu.SetActive (false);
@@ -138,6 +138,7 @@ public class play : MonoBehaviour {
     {
         string adUnitId = "YOUR_ADMOB_INTERSTITIAL_ID";
 
+        if (interstitial != null) interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);

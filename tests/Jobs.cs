@@ -85,7 +85,7 @@ public class Jobs {
 
 	[Fact]
 	public void MenuAndEscapePauseTheStage () {
-		Stage ();
+		Assert.DoesNotContain ("error", Run ("wait 10", "key Escape", "click play_game"));
 		Run ("wait 10", "click menu", "wait 5");
 		Assert.True (Shown ("menu_options"));
 		Assert.Equal (0, Time.timeScale);
@@ -95,6 +95,9 @@ public class Jobs {
 		Assert.Equal (1, Time.timeScale);
 		Run ("key Escape");
 		Assert.True (Shown ("menu_options"));
+		new GameObject ("second").AddComponent<play> ().menu = GameObject.Find ("menu_options");
+		Run ("key Escape");
+		Assert.False (Shown ("menu_options"));
 	}
 
 	[Fact]
@@ -158,6 +161,7 @@ public class Jobs {
 		Assert.Contains ("scene loaded: 1", Run ("click again"));
 		Assert.Equal ("100", TimeText ());
 		Assert.True (Shown ("1") && Shown ("obj1"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("obj1"));
 		Find (9);
 		Assert.False (Shown ("win"));
 	}
@@ -177,6 +181,7 @@ public class Jobs {
 		Assert.Equal (1, PlayerPrefs.GetInt ("hints"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("check_save"));
 		Assert.False (Shown ("menu_options"));
+		Assert.Equal (1, Time.timeScale);
 	}
 
 	[Fact]
@@ -190,10 +195,11 @@ public class Jobs {
 		Stage ();
 		Assert.Contains ("scene loaded: 2", Run ("click menu", "click continue"));
 		Assert.Equal (2, Stages.hints);
-		Assert.DoesNotContain ("animation played: 3", Run ("wait 1"));
-		string said = Run ("key Escape", "key Escape", "wait 1");
+		Assert.Equal (1, Stages.Counter1);
+		string said = Run ("wait 1");
 		Assert.Contains ("animation played: 3", said);
 		Assert.DoesNotContain ("animation played: 4", said);
+		Assert.DoesNotContain ("animation played", Run ("click menu", "click back", "click play_game", "wait 1"));
 	}
 
 	[Fact]
@@ -212,10 +218,15 @@ public class Jobs {
 
 	[Fact]
 	public void AdsShowOnlyWhenLoaded () {
-		Stage ();
-		Assert.True (Stages.interstitial.IsLoaded ());
+		Run ("wait 10");
+		InterstitialAd menuAd = play.interstitial;
+		Run ("click play_game");
+		InterstitialAd stageAd = Stages.interstitial;
+		Assert.True (stageAd.IsLoaded ());
 		Assert.Contains ("ad shown", Run ("click menu", "click save"));
 		Assert.DoesNotContain ("ad shown", Run ("click menu", "click save"));
+		// An ad that a newer one replaced is released.
+		Assert.False (menuAd.IsLoaded () || stageAd.IsLoaded ());
 	}
 
 	[Fact]

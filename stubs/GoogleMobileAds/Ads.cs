@@ -20,6 +20,7 @@ namespace GoogleMobileAds.Api {
 		public InterstitialAd (string adUnitId) { this.adUnitId = adUnitId; }
 		public void LoadAd (AdRequest request) { loaded = true; }
 		public bool IsLoaded () { return loaded; }
+		public void Destroy () { loaded = false; }
 
 		public void Show () {
 			loaded = false;

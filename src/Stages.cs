@@ -20,10 +20,10 @@ public class Stages : MonoBehaviour
 	private float timerMax = fix_timer - new_timer;
 	public GameObject obj1,obj2,obj3, obj4, obj5, obj6, obj7, obj8, obj9, obj10;
 	/// <summary>
-	/// Counter1 counts hidden objects found in the current stage; i is added to the current stage
+	/// found_count counts hidden objects found in the current stage; i is added to the current stage
 	/// number to get the next one.
 	/// </summary>
-	public static int Counter1 = 0,i = 1;
+	public static int found_count = 0,i = 1;
 	public GameObject over, win;
 	public static float fix_timer = 100F;
 	public GameObject hitobj;
@@ -47,7 +47,7 @@ public class Stages : MonoBehaviour
 		// replays the animation of every object found before saving.
 		if (sep == 1) {
 			hints = PlayerPrefs.GetInt ("hints");
-			if(Counter1 != 10){Invoke ("deleteobjs", 1f);}
+			if(found_count != 10){Invoke ("deleteobjs", 1f);}
 		
 		} else {
 		
@@ -61,7 +61,7 @@ public class Stages : MonoBehaviour
 	void Update ()
     {
 		timer = timerMax - Time.timeSinceLevelLoad;
-		if (Counter1 < 10 && !over.activeSelf) {
+		if (found_count < 10 && !over.activeSelf) {
 			timeText.text = ((int) timer).ToString ();
 			if (timer < 0) {
 				over.SetActive (true);
@@ -75,7 +75,7 @@ void OnMouseDown(){
 
 		if (this.name == "back") {
          showInterstitialAd();
-			Counter1 = sep = 0;
+			found_count = sep = 0;
           SceneManager.LoadScene ("main");
 		}
 
@@ -84,7 +84,7 @@ void OnMouseDown(){
              showInterstitialAd();
 			// One less than next_stage is the current stage number, which is also the stage's scene name.
 			int remember = next_stage - 1;
-			Counter1 = sep = 0;
+			found_count = sep = 0;
 			for (int n = 1; n <= 10; n++) PlayerPrefs.SetInt ("obj" + n, 1);
 			SceneManager.LoadScene (remember.ToString ());
 		}
@@ -105,17 +105,17 @@ void OnMouseDown(){
 		if (this.name == "continue" && PlayerPrefs.GetInt ("check_save") == 1) {
 			
 				sep = 1;
-				Counter1 = 0;
-				if (PlayerPrefs.GetInt ("obj1") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj2") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj3") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj4") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj5") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj6") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj7") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj8") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj9") == 2) Counter1++;
-				if (PlayerPrefs.GetInt ("obj10") == 2) Counter1++;
+				found_count = 0;
+				if (PlayerPrefs.GetInt ("obj1") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj2") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj3") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj4") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj5") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj6") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj7") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj8") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj9") == 2) found_count++;
+				if (PlayerPrefs.GetInt ("obj10") == 2) found_count++;
                showInterstitialAd();
 				Time.timeScale = 1F;
 				SceneManager.LoadScene (PlayerPrefs.GetInt ("stage").ToString ());
@@ -125,13 +125,13 @@ void OnMouseDown(){
 
 		// The click sound plays for any object clicked while this holds, not only for hidden
 		// objects.
-		if (timer >= 0 && Counter1 <= 10) {
+		if (timer >= 0 && found_count <= 10) {
             sound.instance.Makeobjclick();
 			if (this.name == "1") {
 				// 2 marks an object as found; "next" resets every flag to 1, and deleteobjs looks
 				// for 2.
 				PlayerPrefs.SetInt ("obj1", 2);
-				Counter1++;
+				found_count++;
 				// Destroy takes effect at the end of the frame, so the checks below still run in
 				// this click.
 				Destroy (this.gameObject);
@@ -140,7 +140,7 @@ void OnMouseDown(){
 			if (this.name == "2") {
 				PlayerPrefs.SetInt ("obj2", 2);
 		
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj2);
 		
@@ -148,28 +148,28 @@ void OnMouseDown(){
 			if (this.name == "3") {
 				PlayerPrefs.SetInt ("obj3", 2);
 			
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj3);
 		
 			}
 			if (this.name == "4") {
 				PlayerPrefs.SetInt ("obj4", 2);
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj4);
 			
 			}
 			if (this.name == "5") {
 				PlayerPrefs.SetInt ("obj5", 2);
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj5);
 		
 			}
 			if (this.name == "6") {
 				PlayerPrefs.SetInt ("obj6", 2);
-						Counter1++;
+						found_count++;
 				
 				Destroy (this.gameObject);
 				Destroy (obj6);
@@ -177,7 +177,7 @@ void OnMouseDown(){
 			}
 			if (this.name == "7") {
 				PlayerPrefs.SetInt ("obj7", 2);
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj7);
 			
@@ -185,7 +185,7 @@ void OnMouseDown(){
 			if (this.name == "8") {
 				PlayerPrefs.SetInt ("obj8", 2);
 				
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj8);
 			
@@ -193,7 +193,7 @@ void OnMouseDown(){
 			if (this.name == "9") {
 				PlayerPrefs.SetInt ("obj9", 2);
 				
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj9);
 			
@@ -202,7 +202,7 @@ void OnMouseDown(){
 				PlayerPrefs.SetInt ("obj10", 2);
 				
 				
-				Counter1++;
+				found_count++;
 				Destroy (this.gameObject);
 				Destroy (obj10);
 			
@@ -220,7 +220,7 @@ void OnMouseDown(){
 				}
 			}
 	  }
-		if(Counter1 == 10){
+		if(found_count == 10){
            showInterstitialAd();
 			win.SetActive(true);
 
@@ -230,7 +230,7 @@ void OnMouseDown(){
            
 			// Clear the count and found flags before loading, so the next stage starts with
 			// nothing found.
-			Counter1 = sep = 0;
+			found_count = sep = 0;
 			PlayerPrefs.SetInt ("obj1", 1);
 			PlayerPrefs.SetInt ("obj2", 1);
 			PlayerPrefs.SetInt ("obj3", 1);
@@ -245,7 +245,7 @@ void OnMouseDown(){
 			SceneManager.LoadScene (next_stage.ToString ());
 		}
 
-		if ( Counter1 == 10 && next_stage == 10) {
+		if ( found_count == 10 && next_stage == 10) {
 			win.SetActive (true);
             showInterstitialAd();
 		}

@@ -21,7 +21,7 @@ public class Jobs {
 	// What a new start of the program would have: the statics as they begin, the prefs file kept.
 	static void NewRun () {
 		splash.sceneNumber = 0;
-		Stages.Counter1 = Stages.hints = Stages.sep = 0;
+		Stages.found_count = Stages.hints = Stages.sep = 0;
 		Time.timeScale = AudioListener.volume = 1;
 		Host.Load ();
 	}
@@ -144,7 +144,7 @@ public class Jobs {
 		Find (10);
 		Run ("click next");
 		Assert.Equal ("2", Application.loadedLevelName);
-		Assert.Equal (0, Stages.Counter1);
+		Assert.Equal (0, Stages.found_count);
 		Assert.Equal (1, PlayerPrefs.GetInt ("obj1"));
 		SceneManager.LoadScene ("9");
 		Engine.Frame (0);
@@ -195,7 +195,7 @@ public class Jobs {
 		Stage ();
 		Assert.Contains ("scene loaded: 2", Run ("click menu", "click continue"));
 		Assert.Equal (2, Stages.hints);
-		Assert.Equal (1, Stages.Counter1);
+		Assert.Equal (1, Stages.found_count);
 		string said = Run ("wait 1");
 		Assert.Contains ("animation played: 3", said);
 		Assert.DoesNotContain ("animation played: 4", said);
@@ -212,7 +212,7 @@ public class Jobs {
 		Assert.True (Shown ("over"));
 		Assert.Equal (1, Count (said, "sound played: gameover"));
 		Run ("click 2");
-		Assert.Equal (1, Stages.Counter1);
+		Assert.Equal (1, Stages.found_count);
 		Assert.True (Shown ("2"));
 	}
 

@@ -31,7 +31,7 @@ public class Stages : MonoBehaviour
 	public GUIText timeText;
 	public static int next_stage;
 	public static float new_timer = 0;
-	public static int sep = 0;
+	public static int continued = 0;
     public static InterstitialAd interstitial;
     public bool pause = false;
 
@@ -43,9 +43,9 @@ public class Stages : MonoBehaviour
         RequestInterstitial();
         timing = true;
 
-		// sep is 1 only after "continue". Restores the saved hint count and, one second later,
+		// continued is 1 only after "continue". Restores the saved hint count and, one second later,
 		// replays the animation of every object found before saving.
-		if (sep == 1) {
+		if (continued == 1) {
 			hints = PlayerPrefs.GetInt ("hints");
 			if(found_count != 10){Invoke ("deleteobjs", 1f);}
 		
@@ -75,7 +75,7 @@ void OnMouseDown(){
 
 		if (this.name == "back") {
          showInterstitialAd();
-			found_count = sep = 0;
+			found_count = continued = 0;
           SceneManager.LoadScene ("main");
 		}
 
@@ -84,7 +84,7 @@ void OnMouseDown(){
              showInterstitialAd();
 			// One less than next_stage is the current stage number, which is also the stage's scene name.
 			int remember = next_stage - 1;
-			found_count = sep = 0;
+			found_count = continued = 0;
 			for (int n = 1; n <= 10; n++) PlayerPrefs.SetInt ("obj" + n, 1);
 			SceneManager.LoadScene (remember.ToString ());
 		}
@@ -104,7 +104,7 @@ void OnMouseDown(){
 		// Acts only once "save" has stored a stage, marked by check_save = 1.
 		if (this.name == "continue" && PlayerPrefs.GetInt ("check_save") == 1) {
 			
-				sep = 1;
+				continued = 1;
 				found_count = 0;
 				if (PlayerPrefs.GetInt ("obj1") == 2) found_count++;
 				if (PlayerPrefs.GetInt ("obj2") == 2) found_count++;
@@ -230,7 +230,7 @@ void OnMouseDown(){
            
 			// Clear the count and found flags before loading, so the next stage starts with
 			// nothing found.
-			found_count = sep = 0;
+			found_count = continued = 0;
 			PlayerPrefs.SetInt ("obj1", 1);
 			PlayerPrefs.SetInt ("obj2", 1);
 			PlayerPrefs.SetInt ("obj3", 1);

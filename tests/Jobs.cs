@@ -21,7 +21,7 @@ public class Jobs {
 	// What a new start of the program would have: the statics as they begin, the prefs file kept.
 	static void NewRun () {
 		splash.sceneNumber = 0;
-		Stages.found_count = Stages.hints = Stages.sep = 0;
+		Stages.found_count = Stages.hints = Stages.continued = 0;
 		Time.timeScale = AudioListener.volume = 1;
 		Host.Load ();
 	}
@@ -188,7 +188,7 @@ public class Jobs {
 	public void ContinueRestoresASavedStage () {
 		Stage ();
 		Assert.DoesNotContain ("scene loaded", Run ("click menu", "click continue", "key Escape"));
-		Assert.Equal (0, Stages.sep);
+		Assert.Equal (0, Stages.continued);
 		Find (10);
 		Run ("click next", "click 3", "click hint", "click hint", "click menu", "click save");
 		NewRun ();

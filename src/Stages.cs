@@ -20,10 +20,10 @@ public class Stages : MonoBehaviour
 	private float timerMax = fix_timer - new_timer;
 	public GameObject obj1,obj2,obj3, obj4, obj5, obj6, obj7, obj8, obj9, obj10;
 	/// <summary>
-	/// found_count counts hidden objects found in the current stage; i is added to the current stage
+	/// found_count counts hidden objects found in the current stage; stage_step is added to the current stage
 	/// number to get the next one.
 	/// </summary>
-	public static int found_count = 0,i = 1;
+	public static int found_count = 0,stage_step = 1;
 	public GameObject over, win;
 	public static float fix_timer = 100F;
 	public GameObject hitobj;
@@ -53,7 +53,7 @@ public class Stages : MonoBehaviour
 		
 		}
 		// Scene names must parse as integers, or this throws; scene "3" gives next_stage 4.
-		next_stage = int.Parse (Application.loadedLevelName) + i;
+		next_stage = int.Parse (Application.loadedLevelName) + stage_step;
 
 	}
 		
@@ -83,10 +83,9 @@ void OnMouseDown(){
 			
              showInterstitialAd();
 			// One less than next_stage is the current stage number, which is also the stage's scene name.
-			int remember = next_stage - 1;
 			found_count = continued = 0;
 			for (int n = 1; n <= 10; n++) PlayerPrefs.SetInt ("obj" + n, 1);
-			SceneManager.LoadScene (remember.ToString ());
+			SceneManager.LoadScene ((next_stage - stage_step).ToString ());
 		}
 
 		if (this.name == "save") {

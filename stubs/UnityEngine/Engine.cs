@@ -57,7 +57,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform = new Transform ();
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public T GetComponent<T> () { return gameObject.GetComponent<T> (); }
 	}
 
 	public class MonoBehaviour : Component {

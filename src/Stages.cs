@@ -105,16 +105,7 @@ void OnMouseDown(){
 			
 				continued = 1;
 				found_count = 0;
-				if (PlayerPrefs.GetInt ("obj1") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj2") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj3") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj4") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj5") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj6") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj7") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj8") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj9") == 2) found_count++;
-				if (PlayerPrefs.GetInt ("obj10") == 2) found_count++;
+				for (int n = 1; n <= 10; n++) if (PlayerPrefs.GetInt ("obj" + n) == 2) found_count++;
                showInterstitialAd();
 				Time.timeScale = 1F;
 				SceneManager.LoadScene (PlayerPrefs.GetInt ("stage").ToString ());
